@@ -1,0 +1,12 @@
+using Obrolia.Tools.Utils.GlobalConstants;
+
+namespace Obrolia.Tools.Heartbeat.Core
+{
+	public class Constants : BaseConstants
+	{
+
+		public Constants()
+		{
+		}
+	}
+}

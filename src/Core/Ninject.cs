@@ -1,0 +1,16 @@
+using System.Threading.Tasks;
+using Obrolia.Tools.Api;
+using Obrolia.Tools.Log;
+using Obrolia.Tools.Log.Interceptors;
+using Ninject.Extensions.Interception.Infrastructure.Language;
+
+namespace Obrolia.Tools.Heartbeat.Core;
+
+public class Ninject {
+    public static void Setup() {
+        Kernel.Instance.Bind<LogInterceptor>().ToSelf();
+        Kernel.Instance.Bind<IAPI>().To<API>().Intercept().With<LogInterceptor>();
+        Kernel.Instance.Bind<ApiLink>().ToSelf().Intercept().With<LogInterceptor>();
+        Kernel.Instance.Bind<TaskFactory>().ToSelf();
+    }
+}
