@@ -19,7 +19,7 @@ namespace Obrolia.Tools.Heartbeat
 		private static ApiLink _instance;
 
 		public IAPI Api { get; private set; }
-		public static ObroliaService You { get; private set; }
+		public static HeartBeatService You { get; private set; }
 		public static IList<ObroliaDevice> OtherDevices { get; private set; }
 		public static ApiLink Instance
 		{
@@ -72,7 +72,7 @@ namespace Obrolia.Tools.Heartbeat
 				return JsonConvert.SerializeObject(value);
 			}
 
-			var json = JToken.FromObject(value);
+			var json = JObject.FromObject(value);
 			// ToList first, because assigning Value while walking Descendants would change the
 			// sequence being enumerated.
 			foreach (var property in json.Descendants().OfType<JProperty>()

@@ -12,6 +12,8 @@ using Serilog;
 
 namespace Obrolia.Tools.Heartbeat.Core
 {
+    using Log = global::Serilog.Log;
+
     [LogAttribute]
     public class ApiLink : IApiLink
     {

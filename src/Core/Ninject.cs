@@ -8,9 +8,9 @@ namespace Obrolia.Tools.Heartbeat.Core;
 
 public class Ninject {
     public static void Setup() {
-        Kernel.Instance.Bind<LogInterceptor>().ToSelf();
-        Kernel.Instance.Bind<IAPI>().To<API>().Intercept().With<LogInterceptor>();
+        Kernel.Instance.Rebind<LogInterceptor>().ToSelf();
+        Kernel.Instance.Rebind<IAPI>().To<API>().Intercept().With<LogInterceptor>();
         Kernel.Instance.Bind<ApiLink>().ToSelf().Intercept().With<LogInterceptor>();
-        Kernel.Instance.Bind<TaskFactory>().ToSelf();
+        Kernel.Instance.Rebind<TaskFactory>().ToSelf();
     }
 }

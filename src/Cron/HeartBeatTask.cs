@@ -11,6 +11,8 @@ using System.Threading.Tasks;
 
 namespace Obrolia.Tools.Heartbeat.Cron
 {
+    using Log = global::Serilog.Log;
+
     [LogAttribute]
     public class HeartBeatTask : IScheduledTask, IHeartBeatTask
     {

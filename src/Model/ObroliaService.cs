@@ -2,7 +2,7 @@
 
 using System;
 using Obrolia.Tools.Api.Models;
-using Obrolia.Tools.Heartbeat.Core.Constants;
+using Obrolia.Tools.Heartbeat.Core;
 
 #endregion
 

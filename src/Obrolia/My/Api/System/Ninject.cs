@@ -15,13 +15,13 @@ namespace Obrolia.My.Api.System
         /// </summary>
         public static void Setup()
         {
-            Kernel.Instance.Bind<LogInterceptor>().ToSelf();
+            Kernel.Instance.Rebind<LogInterceptor>().ToSelf();
             // Resolved IAPI and ApiLink instances are wrapped by LogInterceptor, so calls on them
             // are logged.
-            Kernel.Instance.Bind<IAPI>().To<API>().Intercept().With<LogInterceptor>();
+            Kernel.Instance.Rebind<IAPI>().To<API>().Intercept().With<LogInterceptor>();
             // Interception needs virtual members, which is why HeartBeat is virtual.
             Kernel.Instance.Bind<ApiLink>().ToSelf().Intercept().With<LogInterceptor>();
-            Kernel.Instance.Bind<TaskFactory>().ToSelf();
+            Kernel.Instance.Rebind<TaskFactory>().ToSelf();
         }
     }
 }
