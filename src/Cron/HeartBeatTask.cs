@@ -77,11 +77,11 @@ namespace Obrolia.Tools.Heartbeat.Cron
                 Log.Debug($"Running HeartBeat for {Service.Name} (v{Service.Version}) for the {Counter} time to {ApiURL} (login : {Service.UseLogin})");
 
 
-                var iApiLink = ServiceProvider.GetRequiredService<IApiLink>();
-                iApiLink.HeartBeat(ApiURL, Service);
+                var apiLink = ServiceProvider.GetRequiredService<IApiLink>();
+                apiLink.HeartBeat(ApiURL, Service);
 
-                IsActivated=iApiLink.You.IsActivated;
-                IsWaitingForConfiguration=iApiLink.You.IsWaitingForConfiguration;
+                IsActivated=apiLink.You.IsActivated;
+                IsWaitingForConfiguration=apiLink.You.IsWaitingForConfiguration;
                 Counter += 1;
             }
             catch(Exception e)
