@@ -1,3 +1,4 @@
+using Obrolia.Tools.Api;
 using Obrolia.Tools.Heartbeat.Model;
 using System.Collections.Generic;
 
@@ -5,7 +6,7 @@ namespace Obrolia.Tools.Heartbeat.Core
 {
     public interface IApiLink
     {
-        global::Obrolia.Tools.Api.IAPI Api { get; set; }
+        IAPI Api { get; set; }
         HeartBeatService You { get; }
         IList<ObroliaDevice> OtherDevices { get; }
         void HeartBeat(string apiURL, HeartBeatService service);
